@@ -10,10 +10,25 @@
 #define DNMXS_NoError 0
 #define DNMXS_MACIDError 1050
 #define DNMXS_BaudRateError 1051
+#define DNMXS_ConnectionTypeError 1052
+#define DNMXS_DeviceExist 1057
+#define DNMXS_DeviceNotExist 1058
+#define DNMXS_ExplicitNotAllocate 1100
+#define DNMXS_PollNotAllocate 1101
+#define DNMXS_BitStrobeNotAllocate 1102
+#define DNMXS_COSNotAllocate 1103
+#define DNMXS_CyclicNotAllocate 1104
+#define DNMXS_PollAlreadyExist 1105
+#define DNMXS_BitStrobeAlreadyExist 1106
+#define DNMXS_COSAlreadyExist 1107
+#define DNMXS_CyclicAlreadyExist 1108
+#define DNMXS_CommunicationPause 1109
 #define ActiveBoardError 10002
 #define BoardNumberError 10003
 
 #define MAX_BOARDS 16
+#define MAX_DEVICES 64
+enum { ConType_Explicit, ConType_Poll, ConType_BitStrobe, ConType_COS, ConType_Cyclic, CONTYPES };
 #define STUB_VID 0x1234
 #define STUB_DID 0x0100
 #define STUB_SVID 0x0001
@@ -22,8 +37,27 @@
 #define STUB_DLL_VERSION 0x0100
 #define STUB_FIRMWARE_VERSION 0x0100
 
+/* Indexed by ConType. */
+static const unsigned int NotAllocate[CONTYPES] = {DNMXS_ExplicitNotAllocate, DNMXS_PollNotAllocate,
+    DNMXS_BitStrobeNotAllocate, DNMXS_COSNotAllocate, DNMXS_CyclicNotAllocate};
+static const unsigned int AlreadyExist[CONTYPES] = {DNMXS_DeviceExist, DNMXS_PollAlreadyExist,
+    DNMXS_BitStrobeAlreadyExist, DNMXS_COSAlreadyExist, DNMXS_CyclicAlreadyExist};
+
+/* One connection of the scan list; a device is in it while its explicit connection is. */
+typedef struct {
+    unsigned char DesMACID, ConType;
+    unsigned short InputLen, OutputLen, EPR;
+} Connection;
+
+typedef struct {
+    unsigned char Started, Found;
+} Device;
+
 typedef struct {
     unsigned char Active, MasterMACID, BaudRate;
+    int Count; /* scan list entries, ordered by MAC ID then ConType */
+    Connection ScanList[MAX_DEVICES * CONTYPES];
+    Device Devices[MAX_DEVICES];
 } Board;
 
 static Board Boards[MAX_BOARDS];
@@ -44,11 +78,73 @@ static int Present(unsigned char BoardNo)
     }
 }
 
+static int Find(Board *p, unsigned char DesMACID, unsigned char ConType)
+{
+    int i;
+    for (i = 0; i < p->Count; i++)
+        if (p->ScanList[i].DesMACID == DesMACID && p->ScanList[i].ConType == ConType)
+            return i;
+    return -1;
+}
+
+/* Inserts a connection in scan-list order; the caller has checked that it is new. */
+static void Insert(Board *p, unsigned char DesMACID, unsigned char ConType, unsigned short InputLen,
+                   unsigned short OutputLen, unsigned short EPR)
+{
+    Connection c = {DesMACID, ConType, InputLen, OutputLen, EPR};
+    int i = p->Count++;
+    for (; i > 0 && (p->ScanList[i - 1].DesMACID > DesMACID ||
+                     (p->ScanList[i - 1].DesMACID == DesMACID && p->ScanList[i - 1].ConType > ConType)); i--)
+        p->ScanList[i] = p->ScanList[i - 1];
+    p->ScanList[i] = c;
+}
+
+static void Delete(Board *p, int i)
+{
+    memmove(&p->ScanList[i], &p->ScanList[i + 1], (--p->Count - i) * sizeof(Connection));
+}
+
+/* Sets *i to the scan-list index of an I/O connection, or returns the code that says why there is none. */
+static unsigned int IOConnection(Board *p, unsigned char DesMACID, unsigned char ConType, int *i)
+{
+    if (ConType >= CONTYPES)
+        return DNMXS_ConnectionTypeError;
+    if (Find(p, DesMACID, ConType_Explicit) < 0)
+        return DNMXS_DeviceNotExist;
+    if (ConType == ConType_Explicit || (*i = Find(p, DesMACID, ConType)) < 0)
+        return NotAllocate[ConType];
+    return DNMXS_NoError;
+}
+
+/* Copies the entries of one device, or of all for DesMACID MAX_DEVICES, into parallel lists; returns their count. */
+static unsigned short CopyScanList(Board *p, int DesMACID, unsigned char *DesMACIDList, unsigned char *ConnectionTypeList,
+                                   unsigned short *InputDataLenList, unsigned short *OutputDataLenList,
+                                   unsigned short *EPR_List)
+{
+    unsigned short n = 0;
+    int i;
+    for (i = 0; i < p->Count; i++) {
+        Connection *c = &p->ScanList[i];
+        if (DesMACID < MAX_DEVICES && c->DesMACID != DesMACID)
+            continue;
+        if (DesMACIDList)
+            DesMACIDList[n] = c->DesMACID;
+        ConnectionTypeList[n] = c->ConType;
+        InputDataLenList[n] = c->InputLen;
+        OutputDataLenList[n] = c->OutputLen;
+        EPR_List[n++] = c->EPR;
+    }
+    return n;
+}
+
 /* Opens every call on an active board: p is that board. */
 #define BOARD \
     if (!Present(BoardNo)) return BoardNumberError; \
     Board *p = &Boards[BoardNo]; \
     if (!p->Active) return ActiveBoardError;
+
+/* Follows BOARD in the calls on one device of the scan list. */
+#define DEVICE if (Find(p, DesMACID, ConType_Explicit) < 0) return DNMXS_DeviceNotExist;
 
 unsigned int DNM100_TotalDNM100Board(unsigned char *TotalBoards, unsigned char *BoardIDList)
 {
@@ -133,5 +229,188 @@ unsigned int DNM100_SetBaudRate(unsigned char BoardNo, unsigned char BaudRate)
 unsigned int DNM100_GetMasterStatus(unsigned char BoardNo)
 {
     BOARD
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_GetSlaveStatus(unsigned char BoardNo, unsigned char DesMACID)
+{
+    BOARD DEVICE
+    return p->Devices[DesMACID].Started ? DNMXS_NoError : DNMXS_CommunicationPause;
+}
+
+unsigned int DNM100_StartDevice(unsigned char BoardNo, unsigned char DesMACID)
+{
+    BOARD DEVICE
+    p->Devices[DesMACID].Started = 1;
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_StopDevice(unsigned char BoardNo, unsigned char DesMACID)
+{
+    BOARD DEVICE
+    p->Devices[DesMACID].Started = 0;
+    return DNMXS_NoError;
+}
+
+static unsigned int StartAll(unsigned char BoardNo, unsigned char Started)
+{
+    BOARD
+    int i;
+    for (i = 0; i < MAX_DEVICES; i++)
+        p->Devices[i].Started = Started && Find(p, i, ConType_Explicit) >= 0;
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_StartAllDevice(unsigned char BoardNo)
+{
+    return StartAll(BoardNo, 1);
+}
+
+unsigned int DNM100_StopAllDevice(unsigned char BoardNo)
+{
+    return StartAll(BoardNo, 0);
+}
+
+unsigned int DNM100_ResetFirmware(unsigned char BoardNo)
+{
+    return DNM100_StopAllDevice(BoardNo);
+}
+
+unsigned int DNM100_AddDevice(unsigned char BoardNo, unsigned char DesMACID, unsigned short Explicit_EPR)
+{
+    BOARD
+    if (DesMACID >= MAX_DEVICES)
+        return DNMXS_MACIDError;
+    if (Find(p, DesMACID, ConType_Explicit) >= 0)
+        return DNMXS_DeviceExist;
+    Insert(p, DesMACID, ConType_Explicit, 0, 0, Explicit_EPR);
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_RemoveDevice(unsigned char BoardNo, unsigned char DesMACID)
+{
+    BOARD DEVICE
+    int i = Find(p, DesMACID, ConType_Explicit); /* the device's first entry */
+    while (i < p->Count && p->ScanList[i].DesMACID == DesMACID)
+        Delete(p, i);
+    memset(&p->Devices[DesMACID], 0, sizeof(Device));
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_AddIOConnection(unsigned char BoardNo, unsigned char DesMACID, unsigned char ConType,
+                                    unsigned short DeviceInputLen, unsigned short DeviceOutputLen, unsigned short EPR)
+{
+    BOARD
+    if (ConType == ConType_Explicit || ConType >= CONTYPES)
+        return DNMXS_ConnectionTypeError;
+    DEVICE
+    if (Find(p, DesMACID, ConType) >= 0)
+        return AlreadyExist[ConType];
+    Insert(p, DesMACID, ConType, DeviceInputLen, DeviceOutputLen, EPR);
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_RemoveIOConnection(unsigned char BoardNo, unsigned char DesMACID, unsigned char ConType)
+{
+    BOARD
+    int i;
+    unsigned int code = IOConnection(p, DesMACID, ConType, &i);
+    if (code == DNMXS_NoError)
+        Delete(p, i);
+    return code;
+}
+
+unsigned int DNM100_ClearAllConfig(unsigned char BoardNo)
+{
+    BOARD
+    p->Count = 0;
+    memset(p->Devices, 0, sizeof p->Devices);
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_GetScanList(unsigned char BoardNo, unsigned short *TotalDevices, unsigned char *DesMACIDList,
+                                unsigned char *ConnectionTypeList, unsigned short *InputDataLenList,
+                                unsigned short *OutputDataLenList, unsigned short *EPR_List)
+{
+    BOARD
+    *TotalDevices = CopyScanList(p, MAX_DEVICES, DesMACIDList, ConnectionTypeList, InputDataLenList, OutputDataLenList,
+                                 EPR_List);
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_GetDeviceInfoFromScanList(unsigned char BoardNo, unsigned char DesMACID, unsigned short *ListCount,
+                                              unsigned char *ConnectionTypeList, unsigned short *InputDataLenList,
+                                              unsigned short *OutputDataLenList, unsigned short *EPRList)
+{
+    BOARD DEVICE
+    *ListCount = CopyScanList(p, DesMACID, NULL, ConnectionTypeList, InputDataLenList, OutputDataLenList, EPRList);
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_ImportEEPROM(unsigned char BoardNo, unsigned short ListCount, unsigned char *DesMACIDList,
+                                 unsigned char *ConnectionTypeList, unsigned short *InputDataLenList,
+                                 unsigned short *OutputDataLenList, unsigned short *EPR_List)
+{
+    unsigned int first = DNM100_ClearAllConfig(BoardNo), code;
+    unsigned short i;
+    if (first != DNMXS_NoError)
+        return first;
+    for (i = 0; i < ListCount; i++) {
+        code = ConnectionTypeList[i] == ConType_Explicit
+                   ? DNM100_AddDevice(BoardNo, DesMACIDList[i], EPR_List[i])
+                   : DNM100_AddIOConnection(BoardNo, DesMACIDList[i], ConnectionTypeList[i], InputDataLenList[i],
+                                            OutputDataLenList[i], EPR_List[i]);
+        if (first == DNMXS_NoError)
+            first = code;
+    }
+    return first;
+}
+
+unsigned int DNM100_SearchSpecificDevice(unsigned char BoardNo, unsigned short ListCount, unsigned char *DesMACIDList)
+{
+    BOARD
+    int i;
+    for (i = 0; i < MAX_DEVICES; i++)
+        p->Devices[i].Found = 0;
+    for (i = 0; i < ListCount; i++)
+        if (Find(p, DesMACIDList[i], ConType_Explicit) >= 0)
+            p->Devices[DesMACIDList[i]].Found = 1;
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_SearchAllDevices(unsigned char BoardNo)
+{
+    unsigned char all[MAX_DEVICES];
+    int i;
+    for (i = 0; i < MAX_DEVICES; i++)
+        all[i] = i;
+    return DNM100_SearchSpecificDevice(BoardNo, MAX_DEVICES, all);
+}
+
+unsigned int DNM100_IsSearchOK(unsigned char BoardNo)
+{
+    BOARD
+    return DNMXS_NoError;
+}
+
+unsigned int DNM100_GetSearchedDevices(unsigned char BoardNo, unsigned short *TotalDevices, unsigned char *DesMACID,
+                                       unsigned char *Type, unsigned short *DeviceInputLen,
+                                       unsigned short *DeviceOutputLen)
+{
+    BOARD
+    unsigned short n = 0;
+    int i;
+    for (i = 0; i < p->Count; i++) {
+        Connection *c = &p->ScanList[i], *first = c; /* its explicit entry, then its first I/O connection */
+        if (c->ConType != ConType_Explicit || !p->Devices[c->DesMACID].Found)
+            continue;
+        if (i + 1 < p->Count && c[1].DesMACID == c->DesMACID)
+            first = c + 1;
+        DesMACID[n] = c->DesMACID;
+        Type[n] = first->ConType;
+        DeviceInputLen[n] = first->InputLen;
+        DeviceOutputLen[n++] = first->OutputLen;
+    }
+    *TotalDevices = n;
     return DNMXS_NoError;
 }
