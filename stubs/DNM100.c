@@ -7,6 +7,10 @@
 #include <stdlib.h>
 #include <string.h>
 
+typedef unsigned char byte; /* the types of the C# declarations */
+typedef unsigned short ushort;
+typedef unsigned int uint;
+
 #define DNMXS_NoError 0
 #define DNMXS_MACIDError 1050
 #define DNMXS_BaudRateError 1051
@@ -29,32 +33,27 @@
 #define MAX_BOARDS 16
 #define MAX_DEVICES 64
 enum { ConType_Explicit, ConType_Poll, ConType_BitStrobe, ConType_COS, ConType_Cyclic, CONTYPES };
-#define STUB_VID 0x1234
-#define STUB_DID 0x0100
-#define STUB_SVID 0x0001
-#define STUB_SDID 0x0002
-#define STUB_IRQ 11
 #define STUB_DLL_VERSION 0x0100
 #define STUB_FIRMWARE_VERSION 0x0100
 
 /* Indexed by ConType. */
-static const unsigned int NotAllocate[CONTYPES] = {DNMXS_ExplicitNotAllocate, DNMXS_PollNotAllocate,
+static const uint NotAllocate[CONTYPES] = {DNMXS_ExplicitNotAllocate, DNMXS_PollNotAllocate,
     DNMXS_BitStrobeNotAllocate, DNMXS_COSNotAllocate, DNMXS_CyclicNotAllocate};
-static const unsigned int AlreadyExist[CONTYPES] = {DNMXS_DeviceExist, DNMXS_PollAlreadyExist,
+static const uint AlreadyExist[CONTYPES] = {DNMXS_DeviceExist, DNMXS_PollAlreadyExist,
     DNMXS_BitStrobeAlreadyExist, DNMXS_COSAlreadyExist, DNMXS_CyclicAlreadyExist};
 
 /* One connection of the scan list; a device is in it while its explicit connection is. */
 typedef struct {
-    unsigned char DesMACID, ConType;
-    unsigned short InputLen, OutputLen, EPR;
+    byte DesMACID, ConType;
+    ushort InputLen, OutputLen, EPR;
 } Connection;
 
 typedef struct {
-    unsigned char Started, Found;
+    byte Started, Found;
 } Device;
 
 typedef struct {
-    unsigned char Active, MasterMACID, BaudRate;
+    byte Active, MasterMACID, BaudRate;
     int Count; /* scan list entries, ordered by MAC ID then ConType */
     Connection ScanList[MAX_DEVICES * CONTYPES];
     Device Devices[MAX_DEVICES];
@@ -62,7 +61,7 @@ typedef struct {
 
 static Board Boards[MAX_BOARDS];
 
-static int Present(unsigned char BoardNo)
+static int Present(byte BoardNo)
 {
     const char *list = getenv("DNM100_BOARDS");
     char *end;
@@ -78,7 +77,7 @@ static int Present(unsigned char BoardNo)
     }
 }
 
-static int Find(Board *p, unsigned char DesMACID, unsigned char ConType)
+static int Find(Board *p, byte DesMACID, byte ConType)
 {
     int i;
     for (i = 0; i < p->Count; i++)
@@ -88,13 +87,12 @@ static int Find(Board *p, unsigned char DesMACID, unsigned char ConType)
 }
 
 /* Inserts a connection in scan-list order; the caller has checked that it is new. */
-static void Insert(Board *p, unsigned char DesMACID, unsigned char ConType, unsigned short InputLen,
-                   unsigned short OutputLen, unsigned short EPR)
+static void Insert(Board *p, byte DesMACID, byte ConType, ushort InputLen, ushort OutputLen, ushort EPR)
 {
     Connection c = {DesMACID, ConType, InputLen, OutputLen, EPR};
     int i = p->Count++;
     for (; i > 0 && (p->ScanList[i - 1].DesMACID > DesMACID ||
-                     (p->ScanList[i - 1].DesMACID == DesMACID && p->ScanList[i - 1].ConType > ConType)); i--)
+        (p->ScanList[i - 1].DesMACID == DesMACID && p->ScanList[i - 1].ConType > ConType)); i--)
         p->ScanList[i] = p->ScanList[i - 1];
     p->ScanList[i] = c;
 }
@@ -105,7 +103,7 @@ static void Delete(Board *p, int i)
 }
 
 /* Sets *i to the scan-list index of an I/O connection, or returns the code that says why there is none. */
-static unsigned int IOConnection(Board *p, unsigned char DesMACID, unsigned char ConType, int *i)
+static uint IOConnection(Board *p, byte DesMACID, byte ConType, int *i)
 {
     if (ConType >= CONTYPES)
         return DNMXS_ConnectionTypeError;
@@ -117,11 +115,10 @@ static unsigned int IOConnection(Board *p, unsigned char DesMACID, unsigned char
 }
 
 /* Copies the entries of one device, or of all for DesMACID MAX_DEVICES, into parallel lists; returns their count. */
-static unsigned short CopyScanList(Board *p, int DesMACID, unsigned char *DesMACIDList, unsigned char *ConnectionTypeList,
-                                   unsigned short *InputDataLenList, unsigned short *OutputDataLenList,
-                                   unsigned short *EPR_List)
+static ushort CopyScanList(Board *p, int DesMACID, byte *DesMACIDList, byte *ConnectionTypeList,
+    ushort *InputDataLenList, ushort *OutputDataLenList, ushort *EPR_List)
 {
-    unsigned short n = 0;
+    ushort n = 0;
     int i;
     for (i = 0; i < p->Count; i++) {
         Connection *c = &p->ScanList[i];
@@ -146,9 +143,9 @@ static unsigned short CopyScanList(Board *p, int DesMACID, unsigned char *DesMAC
 /* Follows BOARD in the calls on one device of the scan list. */
 #define DEVICE if (Find(p, DesMACID, ConType_Explicit) < 0) return DNMXS_DeviceNotExist;
 
-unsigned int DNM100_TotalDNM100Board(unsigned char *TotalBoards, unsigned char *BoardIDList)
+uint DNM100_TotalDNM100Board(byte *TotalBoards, byte *BoardIDList)
 {
-    unsigned char BoardNo;
+    byte BoardNo;
     *TotalBoards = 0;
     for (BoardNo = 0; BoardNo < MAX_BOARDS; BoardNo++)
         if (Present(BoardNo))
@@ -156,21 +153,21 @@ unsigned int DNM100_TotalDNM100Board(unsigned char *TotalBoards, unsigned char *
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetBoardInf(unsigned char BoardNo, unsigned int *dwVID, unsigned int *dwDID, unsigned int *dwSVID,
-                                unsigned int *dwSDID, unsigned int *dwSAuxID, unsigned int *dwIrqNo)
+uint DNM100_GetBoardInf(byte BoardNo, uint *dwVID, uint *dwDID, uint *dwSVID, uint *dwSDID, uint *dwSAuxID,
+    uint *dwIrqNo)
 {
     if (!Present(BoardNo))
         return BoardNumberError;
-    *dwVID = STUB_VID;
-    *dwDID = STUB_DID;
-    *dwSVID = STUB_SVID;
-    *dwSDID = STUB_SDID;
+    *dwVID = 0x1234; /* the stand-in's own IDs */
+    *dwDID = 0x0100;
+    *dwSVID = 0x0001;
+    *dwSDID = 0x0002;
     *dwSAuxID = BoardNo;
-    *dwIrqNo = STUB_IRQ;
+    *dwIrqNo = 11;
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_ActiveBoard(unsigned char BoardNo)
+uint DNM100_ActiveBoard(byte BoardNo)
 {
     if (!Present(BoardNo))
         return BoardNumberError;
@@ -178,31 +175,31 @@ unsigned int DNM100_ActiveBoard(unsigned char BoardNo)
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_CloseBoard(unsigned char BoardNo)
+uint DNM100_CloseBoard(byte BoardNo)
 {
     BOARD
     p->Active = 0;
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetDLLVersion(void)
+uint DNM100_GetDLLVersion(void)
 {
     return STUB_DLL_VERSION;
 }
 
-unsigned int DNM100_GetFirmwareVersion(unsigned char BoardNo)
+uint DNM100_GetFirmwareVersion(byte BoardNo)
 {
     BOARD
     return STUB_FIRMWARE_VERSION;
 }
 
-unsigned int DNM100_GetMasterMACID(unsigned char BoardNo)
+uint DNM100_GetMasterMACID(byte BoardNo)
 {
     BOARD
     return p->MasterMACID;
 }
 
-unsigned int DNM100_SetMasterMACID(unsigned char BoardNo, unsigned char MasterMACID)
+uint DNM100_SetMasterMACID(byte BoardNo, byte MasterMACID)
 {
     BOARD
     if (MasterMACID > 63)
@@ -211,13 +208,13 @@ unsigned int DNM100_SetMasterMACID(unsigned char BoardNo, unsigned char MasterMA
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetBaudRate(unsigned char BoardNo)
+uint DNM100_GetBaudRate(byte BoardNo)
 {
     BOARD
     return p->BaudRate;
 }
 
-unsigned int DNM100_SetBaudRate(unsigned char BoardNo, unsigned char BaudRate)
+uint DNM100_SetBaudRate(byte BoardNo, byte BaudRate)
 {
     BOARD
     if (BaudRate > 2)
@@ -226,33 +223,33 @@ unsigned int DNM100_SetBaudRate(unsigned char BoardNo, unsigned char BaudRate)
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetMasterStatus(unsigned char BoardNo)
+uint DNM100_GetMasterStatus(byte BoardNo)
 {
     BOARD
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetSlaveStatus(unsigned char BoardNo, unsigned char DesMACID)
+uint DNM100_GetSlaveStatus(byte BoardNo, byte DesMACID)
 {
     BOARD DEVICE
     return p->Devices[DesMACID].Started ? DNMXS_NoError : DNMXS_CommunicationPause;
 }
 
-unsigned int DNM100_StartDevice(unsigned char BoardNo, unsigned char DesMACID)
+uint DNM100_StartDevice(byte BoardNo, byte DesMACID)
 {
     BOARD DEVICE
     p->Devices[DesMACID].Started = 1;
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_StopDevice(unsigned char BoardNo, unsigned char DesMACID)
+uint DNM100_StopDevice(byte BoardNo, byte DesMACID)
 {
     BOARD DEVICE
     p->Devices[DesMACID].Started = 0;
     return DNMXS_NoError;
 }
 
-static unsigned int StartAll(unsigned char BoardNo, unsigned char Started)
+static uint StartAll(byte BoardNo, byte Started)
 {
     BOARD
     int i;
@@ -261,22 +258,22 @@ static unsigned int StartAll(unsigned char BoardNo, unsigned char Started)
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_StartAllDevice(unsigned char BoardNo)
+uint DNM100_StartAllDevice(byte BoardNo)
 {
     return StartAll(BoardNo, 1);
 }
 
-unsigned int DNM100_StopAllDevice(unsigned char BoardNo)
+uint DNM100_StopAllDevice(byte BoardNo)
 {
     return StartAll(BoardNo, 0);
 }
 
-unsigned int DNM100_ResetFirmware(unsigned char BoardNo)
+uint DNM100_ResetFirmware(byte BoardNo)
 {
     return DNM100_StopAllDevice(BoardNo);
 }
 
-unsigned int DNM100_AddDevice(unsigned char BoardNo, unsigned char DesMACID, unsigned short Explicit_EPR)
+uint DNM100_AddDevice(byte BoardNo, byte DesMACID, ushort Explicit_EPR)
 {
     BOARD
     if (DesMACID >= MAX_DEVICES)
@@ -287,7 +284,7 @@ unsigned int DNM100_AddDevice(unsigned char BoardNo, unsigned char DesMACID, uns
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_RemoveDevice(unsigned char BoardNo, unsigned char DesMACID)
+uint DNM100_RemoveDevice(byte BoardNo, byte DesMACID)
 {
     BOARD DEVICE
     int i = Find(p, DesMACID, ConType_Explicit); /* the device's first entry */
@@ -297,8 +294,8 @@ unsigned int DNM100_RemoveDevice(unsigned char BoardNo, unsigned char DesMACID)
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_AddIOConnection(unsigned char BoardNo, unsigned char DesMACID, unsigned char ConType,
-                                    unsigned short DeviceInputLen, unsigned short DeviceOutputLen, unsigned short EPR)
+uint DNM100_AddIOConnection(byte BoardNo, byte DesMACID, byte ConType, ushort DeviceInputLen, ushort DeviceOutputLen,
+    ushort EPR)
 {
     BOARD
     if (ConType == ConType_Explicit || ConType >= CONTYPES)
@@ -310,17 +307,17 @@ unsigned int DNM100_AddIOConnection(unsigned char BoardNo, unsigned char DesMACI
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_RemoveIOConnection(unsigned char BoardNo, unsigned char DesMACID, unsigned char ConType)
+uint DNM100_RemoveIOConnection(byte BoardNo, byte DesMACID, byte ConType)
 {
     BOARD
     int i;
-    unsigned int code = IOConnection(p, DesMACID, ConType, &i);
+    uint code = IOConnection(p, DesMACID, ConType, &i);
     if (code == DNMXS_NoError)
         Delete(p, i);
     return code;
 }
 
-unsigned int DNM100_ClearAllConfig(unsigned char BoardNo)
+uint DNM100_ClearAllConfig(byte BoardNo)
 {
     BOARD
     p->Count = 0;
@@ -328,45 +325,42 @@ unsigned int DNM100_ClearAllConfig(unsigned char BoardNo)
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetScanList(unsigned char BoardNo, unsigned short *TotalDevices, unsigned char *DesMACIDList,
-                                unsigned char *ConnectionTypeList, unsigned short *InputDataLenList,
-                                unsigned short *OutputDataLenList, unsigned short *EPR_List)
+uint DNM100_GetScanList(byte BoardNo, ushort *TotalDevices, byte *DesMACIDList, byte *ConnectionTypeList,
+    ushort *InputDataLenList, ushort *OutputDataLenList, ushort *EPR_List)
 {
     BOARD
     *TotalDevices = CopyScanList(p, MAX_DEVICES, DesMACIDList, ConnectionTypeList, InputDataLenList, OutputDataLenList,
-                                 EPR_List);
+        EPR_List);
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetDeviceInfoFromScanList(unsigned char BoardNo, unsigned char DesMACID, unsigned short *ListCount,
-                                              unsigned char *ConnectionTypeList, unsigned short *InputDataLenList,
-                                              unsigned short *OutputDataLenList, unsigned short *EPRList)
+uint DNM100_GetDeviceInfoFromScanList(byte BoardNo, byte DesMACID, ushort *ListCount, byte *ConnectionTypeList,
+    ushort *InputDataLenList, ushort *OutputDataLenList, ushort *EPRList)
 {
     BOARD DEVICE
     *ListCount = CopyScanList(p, DesMACID, NULL, ConnectionTypeList, InputDataLenList, OutputDataLenList, EPRList);
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_ImportEEPROM(unsigned char BoardNo, unsigned short ListCount, unsigned char *DesMACIDList,
-                                 unsigned char *ConnectionTypeList, unsigned short *InputDataLenList,
-                                 unsigned short *OutputDataLenList, unsigned short *EPR_List)
+uint DNM100_ImportEEPROM(byte BoardNo, ushort ListCount, byte *DesMACIDList, byte *ConnectionTypeList,
+    ushort *InputDataLenList, ushort *OutputDataLenList, ushort *EPR_List)
 {
-    unsigned int first = DNM100_ClearAllConfig(BoardNo), code;
-    unsigned short i;
+    uint first = DNM100_ClearAllConfig(BoardNo), code;
+    ushort i;
     if (first != DNMXS_NoError)
         return first;
     for (i = 0; i < ListCount; i++) {
         code = ConnectionTypeList[i] == ConType_Explicit
-                   ? DNM100_AddDevice(BoardNo, DesMACIDList[i], EPR_List[i])
-                   : DNM100_AddIOConnection(BoardNo, DesMACIDList[i], ConnectionTypeList[i], InputDataLenList[i],
-                                            OutputDataLenList[i], EPR_List[i]);
+            ? DNM100_AddDevice(BoardNo, DesMACIDList[i], EPR_List[i])
+            : DNM100_AddIOConnection(BoardNo, DesMACIDList[i], ConnectionTypeList[i], InputDataLenList[i],
+                OutputDataLenList[i], EPR_List[i]);
         if (first == DNMXS_NoError)
             first = code;
     }
     return first;
 }
 
-unsigned int DNM100_SearchSpecificDevice(unsigned char BoardNo, unsigned short ListCount, unsigned char *DesMACIDList)
+uint DNM100_SearchSpecificDevice(byte BoardNo, ushort ListCount, byte *DesMACIDList)
 {
     BOARD
     int i;
@@ -378,27 +372,26 @@ unsigned int DNM100_SearchSpecificDevice(unsigned char BoardNo, unsigned short L
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_SearchAllDevices(unsigned char BoardNo)
+uint DNM100_SearchAllDevices(byte BoardNo)
 {
-    unsigned char all[MAX_DEVICES];
+    byte all[MAX_DEVICES];
     int i;
     for (i = 0; i < MAX_DEVICES; i++)
         all[i] = i;
     return DNM100_SearchSpecificDevice(BoardNo, MAX_DEVICES, all);
 }
 
-unsigned int DNM100_IsSearchOK(unsigned char BoardNo)
+uint DNM100_IsSearchOK(byte BoardNo)
 {
     BOARD
     return DNMXS_NoError;
 }
 
-unsigned int DNM100_GetSearchedDevices(unsigned char BoardNo, unsigned short *TotalDevices, unsigned char *DesMACID,
-                                       unsigned char *Type, unsigned short *DeviceInputLen,
-                                       unsigned short *DeviceOutputLen)
+uint DNM100_GetSearchedDevices(byte BoardNo, ushort *TotalDevices, byte *DesMACID, byte *Type, ushort *DeviceInputLen,
+    ushort *DeviceOutputLen)
 {
     BOARD
-    unsigned short n = 0;
+    ushort n = 0;
     int i;
     for (i = 0; i < p->Count; i++) {
         Connection *c = &p->ScanList[i], *first = c; /* its explicit entry, then its first I/O connection */

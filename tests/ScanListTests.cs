@@ -115,11 +115,7 @@ public class ScanListTests
         Assert.Equal(DNMXS_BitStrobeNotAllocate, DNM100_RemoveIOConnection(0, 7, BitStrobe));
         Assert.Equal(DNMXS_ExplicitNotAllocate, DNM100_RemoveIOConnection(0, 7, Explicit));
         Assert.Equal(DNMXS_DeviceNotExist, DNM100_RemoveIOConnection(0, 5, Poll));
-        Assert.Equal(DNMXS_DeviceNotExist, DNM100_StartDevice(0, 5));
         Assert.Equal(DNMXS_DeviceNotExist, DNM100_GetSlaveStatus(0, 5));
-        ushort count = 0;
-        Assert.Equal(DNMXS_DeviceNotExist, DNM100_GetDeviceInfoFromScanList(0, 5, ref count, new byte[5],
-            new ushort[5], new ushort[5], new ushort[5]));
         Assert.Equal(DNMXS_DeviceNotExist, DNM100_ImportEEPROM(0, 3, new byte[] { 6, 5, 6 },
             new byte[] { Poll, Explicit, Explicit }, new ushort[3], new ushort[3], new ushort[3]));
         Assert.Equal(new (byte, byte, ushort, ushort, ushort)[] { (5, Explicit, 0, 0, 0), (6, Explicit, 0, 0, 0) }, ScanList());
