@@ -17,6 +17,7 @@ typedef unsigned int uint;
 #define DNMXS_ConnectionTypeError 1052
 #define DNMXS_DeviceExist 1057
 #define DNMXS_DeviceNotExist 1058
+#define DNMXS_MapTableError 1059
 #define DNMXS_ExplicitNotAllocate 1100
 #define DNMXS_PollNotAllocate 1101
 #define DNMXS_BitStrobeNotAllocate 1102
@@ -27,11 +28,14 @@ typedef unsigned int uint;
 #define DNMXS_COSAlreadyExist 1107
 #define DNMXS_CyclicAlreadyExist 1108
 #define DNMXS_CommunicationPause 1109
+#define DNMXS_OutputDataLenError 1153
 #define ActiveBoardError 10002
 #define BoardNumberError 10003
+#define DpramOverRange 10025
 
 #define MAX_BOARDS 16
 #define MAX_DEVICES 64
+#define AREA_SIZE 512
 enum { ConType_Explicit, ConType_Poll, ConType_BitStrobe, ConType_COS, ConType_Cyclic, CONTYPES };
 #define STUB_DLL_VERSION 0x0100
 #define STUB_FIRMWARE_VERSION 0x0100
@@ -57,6 +61,7 @@ typedef struct {
     int Count; /* scan list entries, ordered by MAC ID then ConType */
     Connection ScanList[MAX_DEVICES * CONTYPES];
     Device Devices[MAX_DEVICES];
+    byte Input[AREA_SIZE], Output[AREA_SIZE];
 } Board;
 
 static Board Boards[MAX_BOARDS];
@@ -114,6 +119,29 @@ static uint IOConnection(Board *p, byte DesMACID, byte ConType, int *i)
     return DNMXS_NoError;
 }
 
+/* Where entry n's block lies in the input or output area: after the blocks of the entries before it. */
+static int BlockOffset(Board *p, int n, int Output)
+{
+    int offset = 0;
+    while (n--)
+        offset += Output ? p->ScanList[n].OutputLen : p->ScanList[n].InputLen;
+    return offset;
+}
+
+/* The simulated slaves: each input block of a started device takes the first bytes of its output block. */
+static void Answer(Board *p)
+{
+    int i;
+    for (i = 0; i < p->Count; i++) {
+        Connection *c = &p->ScanList[i];
+        byte *input = p->Input + BlockOffset(p, i, 0);
+        if (!p->Devices[c->DesMACID].Started)
+            continue;
+        memset(input, 0, c->InputLen);
+        memcpy(input, p->Output + BlockOffset(p, i, 1), c->InputLen < c->OutputLen ? c->InputLen : c->OutputLen);
+    }
+}
+
 /* Copies the entries of one device, or of all for DesMACID MAX_DEVICES, into parallel lists; returns their count. */
 static ushort CopyScanList(Board *p, int DesMACID, byte *DesMACIDList, byte *ConnectionTypeList,
     ushort *InputDataLenList, ushort *OutputDataLenList, ushort *EPR_List)
@@ -142,6 +170,15 @@ static ushort CopyScanList(Board *p, int DesMACID, byte *DesMACIDList, byte *Con
 
 /* Follows BOARD in the calls on one device of the scan list. */
 #define DEVICE if (Find(p, DesMACID, ConType_Explicit) < 0) return DNMXS_DeviceNotExist;
+
+/* Follows BOARD in the calls on one I/O connection: i is its scan-list index. */
+#define CONNECTION \
+    int i; \
+    uint code = IOConnection(p, DesMACID, ConType, &i); \
+    if (code != DNMXS_NoError) return code;
+
+/* Follows BOARD in the calls on a block of an area. */
+#define AREA if (Offset + DataLen > AREA_SIZE) return DpramOverRange;
 
 uint DNM100_TotalDNM100Board(byte *TotalBoards, byte *BoardIDList)
 {
@@ -303,18 +340,18 @@ uint DNM100_AddIOConnection(byte BoardNo, byte DesMACID, byte ConType, ushort De
     DEVICE
     if (Find(p, DesMACID, ConType) >= 0)
         return AlreadyExist[ConType];
+    if (BlockOffset(p, p->Count, 0) + DeviceInputLen > AREA_SIZE ||
+        BlockOffset(p, p->Count, 1) + DeviceOutputLen > AREA_SIZE)
+        return DNMXS_MapTableError;
     Insert(p, DesMACID, ConType, DeviceInputLen, DeviceOutputLen, EPR);
     return DNMXS_NoError;
 }
 
 uint DNM100_RemoveIOConnection(byte BoardNo, byte DesMACID, byte ConType)
 {
-    BOARD
-    int i;
-    uint code = IOConnection(p, DesMACID, ConType, &i);
-    if (code == DNMXS_NoError)
-        Delete(p, i);
-    return code;
+    BOARD CONNECTION
+    Delete(p, i);
+    return DNMXS_NoError;
 }
 
 uint DNM100_ClearAllConfig(byte BoardNo)
@@ -405,5 +442,56 @@ uint DNM100_GetSearchedDevices(byte BoardNo, ushort *TotalDevices, byte *DesMACI
         DeviceOutputLen[n++] = first->OutputLen;
     }
     *TotalDevices = n;
+    return DNMXS_NoError;
+}
+
+uint DNM100_WriteOutputData(byte BoardNo, byte DesMACID, byte ConType, ushort IOLen, byte *IODATA)
+{
+    BOARD CONNECTION
+    if (IOLen != p->ScanList[i].OutputLen)
+        return DNMXS_OutputDataLenError;
+    memcpy(p->Output + BlockOffset(p, i, 1), IODATA, IOLen);
+    return DNMXS_NoError;
+}
+
+static uint ReadData(byte BoardNo, byte DesMACID, byte ConType, ushort *IOLen, byte *IODATA, int Output)
+{
+    BOARD CONNECTION
+    if (!Output)
+        Answer(p);
+    *IOLen = Output ? p->ScanList[i].OutputLen : p->ScanList[i].InputLen;
+    memcpy(IODATA, (Output ? p->Output : p->Input) + BlockOffset(p, i, Output), *IOLen);
+    return DNMXS_NoError;
+}
+
+uint DNM100_ReadbackOutputData(byte BoardNo, byte DesMACID, byte ConType, ushort *IOLen, byte *IODATA)
+{
+    return ReadData(BoardNo, DesMACID, ConType, IOLen, IODATA, 1);
+}
+
+uint DNM100_ReadInputData(byte BoardNo, byte DesMACID, byte ConType, ushort *IOLen, byte *IODATA)
+{
+    return ReadData(BoardNo, DesMACID, ConType, IOLen, IODATA, 0);
+}
+
+uint DNM100_WriteOutputArea(byte BoardNo, ushort Offset, ushort DataLen, byte *DataArray)
+{
+    BOARD AREA
+    memcpy(p->Output + Offset, DataArray, DataLen);
+    return DNMXS_NoError;
+}
+
+uint DNM100_ReadbackOutputArea(byte BoardNo, ushort Offset, ushort DataLen, byte *DataArray)
+{
+    BOARD AREA
+    memcpy(DataArray, p->Output + Offset, DataLen);
+    return DNMXS_NoError;
+}
+
+uint DNM100_ReadInputArea(byte BoardNo, ushort Offset, ushort DataLen, byte *DataArray)
+{
+    BOARD AREA
+    Answer(p);
+    memcpy(DataArray, p->Input + Offset, DataLen);
     return DNMXS_NoError;
 }

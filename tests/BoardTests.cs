@@ -1,4 +1,5 @@
 using static PISODNM100_CSharp.DNM100;
+using static TestBoard;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -9,11 +10,11 @@ public class BoardTests
     {
         byte total = 0;
         var ids = new byte[16];
-        Assert.Equal(DNMXS_NoError, DNM100_TotalDNM100Board(ref total, ids));
+        Ok(DNM100_TotalDNM100Board(ref total, ids));
         Assert.Equal(1, total);
         Assert.Equal(0, ids[0]);
         uint vid = 0, did = 0, svid = 0, sdid = 0, auxId = 9, irq = 0;
-        Assert.Equal(DNMXS_NoError, DNM100_GetBoardInf(0, ref vid, ref did, ref svid, ref sdid, ref auxId, ref irq));
+        Ok(DNM100_GetBoardInf(0, ref vid, ref did, ref svid, ref sdid, ref auxId, ref irq));
         Assert.Equal(0u, auxId);
         Assert.NotEqual(0u, vid);
     }
@@ -21,11 +22,11 @@ public class BoardTests
     [Fact]
     public void ActivatesAndClosesABoard()
     {
-        Assert.Equal(DNMXS_NoError, DNM100_ActiveBoard(0));
-        Assert.Equal(DNMXS_NoError, DNM100_GetMasterStatus(0));
+        Ok(DNM100_ActiveBoard(0));
+        Ok(DNM100_GetMasterStatus(0));
         Assert.NotEqual(0u, DNM100_GetDLLVersion());
         Assert.NotEqual(ActiveBoardError, DNM100_GetFirmwareVersion(0));
-        Assert.Equal(DNMXS_NoError, DNM100_CloseBoard(0));
+        Ok(DNM100_CloseBoard(0));
         Assert.Equal(ActiveBoardError, DNM100_GetMasterStatus(0));
         Assert.Equal(ActiveBoardError, DNM100_GetFirmwareVersion(0));
     }
@@ -34,8 +35,8 @@ public class BoardTests
     public void KeepsMasterMacIdAndBaudRate()
     {
         DNM100_ActiveBoard(0);
-        Assert.Equal(DNMXS_NoError, DNM100_SetMasterMACID(0, 63));
-        Assert.Equal(DNMXS_NoError, DNM100_SetBaudRate(0, 2));
+        Ok(DNM100_SetMasterMACID(0, 63));
+        Ok(DNM100_SetBaudRate(0, 2));
         Assert.Equal(63u, DNM100_GetMasterMACID(0));
         Assert.Equal(2u, DNM100_GetBaudRate(0));
     }

@@ -1,27 +1,25 @@
 using static PISODNM100_CSharp.DNM100;
+using static TestBoard;
 
 public class ScanListTests
 {
-    const byte Explicit = (byte)ConType.ConType_Explicit, Poll = (byte)ConType.ConType_Poll,
-        BitStrobe = (byte)ConType.ConType_BitStrobe, COS = (byte)ConType.ConType_COS, Cyclic = (byte)ConType.ConType_Cyclic;
-
     static (byte, byte, ushort, ushort, ushort)[] ScanList()
     {
         ushort total = 0;
         byte[] macIds = new byte[320], types = new byte[320];
         ushort[] inputs = new ushort[320], outputs = new ushort[320], eprs = new ushort[320];
-        Assert.Equal(DNMXS_NoError, DNM100_GetScanList(0, ref total, macIds, types, inputs, outputs, eprs));
+        Ok(DNM100_GetScanList(0, ref total, macIds, types, inputs, outputs, eprs));
         return Enumerable.Range(0, total).Select(i => (macIds[i], types[i], inputs[i], outputs[i], eprs[i])).ToArray();
     }
 
     static void AddTwoDevices()
     {
-        TestBoard.Open();
-        Assert.Equal(DNMXS_NoError, DNM100_AddDevice(0, 7, 100));
-        Assert.Equal(DNMXS_NoError, DNM100_AddDevice(0, 3, 200));
-        Assert.Equal(DNMXS_NoError, DNM100_AddIOConnection(0, 7, Cyclic, 2, 2, 50));
-        Assert.Equal(DNMXS_NoError, DNM100_AddIOConnection(0, 7, Poll, 4, 8, 10));
-        Assert.Equal(DNMXS_NoError, DNM100_AddIOConnection(0, 3, COS, 1, 1, 20));
+        Open();
+        Ok(DNM100_AddDevice(0, 7, 100));
+        Ok(DNM100_AddDevice(0, 3, 200));
+        Ok(DNM100_AddIOConnection(0, 7, Cyclic, 2, 2, 50));
+        Ok(DNM100_AddIOConnection(0, 7, Poll, 4, 8, 10));
+        Ok(DNM100_AddIOConnection(0, 3, COS, 1, 1, 20));
     }
 
     [Fact]
@@ -31,8 +29,8 @@ public class ScanListTests
         Assert.Equal(new (byte, byte, ushort, ushort, ushort)[] {
             (3, Explicit, 0, 0, 200), (3, COS, 1, 1, 20),
             (7, Explicit, 0, 0, 100), (7, Poll, 4, 8, 10), (7, Cyclic, 2, 2, 50) }, ScanList());
-        Assert.Equal(DNMXS_NoError, DNM100_RemoveIOConnection(0, 7, Poll));
-        Assert.Equal(DNMXS_NoError, DNM100_RemoveDevice(0, 3));
+        Ok(DNM100_RemoveIOConnection(0, 7, Poll));
+        Ok(DNM100_RemoveDevice(0, 3));
         Assert.Equal(new (byte, byte, ushort, ushort, ushort)[] { (7, Explicit, 0, 0, 100), (7, Cyclic, 2, 2, 50) }, ScanList());
     }
 
@@ -43,15 +41,15 @@ public class ScanListTests
         ushort count = 0;
         byte[] types = new byte[5];
         ushort[] inputs = new ushort[5], outputs = new ushort[5], eprs = new ushort[5];
-        Assert.Equal(DNMXS_NoError, DNM100_GetDeviceInfoFromScanList(0, 7, ref count, types, inputs, outputs, eprs));
+        Ok(DNM100_GetDeviceInfoFromScanList(0, 7, ref count, types, inputs, outputs, eprs));
         Assert.Equal(3, count);
         Assert.Equal(new byte[] { Explicit, Poll, Cyclic }, types[..3]);
         Assert.Equal(new ushort[] { 100, 10, 50 }, eprs[..3]);
 
         var list = ScanList();
-        Assert.Equal(DNMXS_NoError, DNM100_ClearAllConfig(0));
+        Ok(DNM100_ClearAllConfig(0));
         Assert.Empty(ScanList());
-        Assert.Equal(DNMXS_NoError, DNM100_ImportEEPROM(0, (ushort)list.Length, list.Select(e => e.Item1).ToArray(),
+        Ok(DNM100_ImportEEPROM(0, (ushort)list.Length, list.Select(e => e.Item1).ToArray(),
             list.Select(e => e.Item2).ToArray(), list.Select(e => e.Item3).ToArray(),
             list.Select(e => e.Item4).ToArray(), list.Select(e => e.Item5).ToArray()));
         Assert.Equal(list, ScanList());
@@ -61,18 +59,18 @@ public class ScanListTests
     public void StartsAndStopsDevices()
     {
         AddTwoDevices();
-        Assert.Equal(DNMXS_NoError, DNM100_SetMasterMACID(0, 1));
-        Assert.Equal(DNMXS_NoError, DNM100_StartAllDevice(0));
-        Assert.Equal(DNMXS_NoError, DNM100_StopDevice(0, 3));
+        Ok(DNM100_SetMasterMACID(0, 1));
+        Ok(DNM100_StartAllDevice(0));
+        Ok(DNM100_StopDevice(0, 3));
         Assert.Equal(DNMXS_CommunicationPause, DNM100_GetSlaveStatus(0, 3));
-        Assert.Equal(DNMXS_NoError, DNM100_GetSlaveStatus(0, 7));
-        Assert.Equal(DNMXS_NoError, DNM100_ResetFirmware(0));
+        Ok(DNM100_GetSlaveStatus(0, 7));
+        Ok(DNM100_ResetFirmware(0));
         Assert.Equal(DNMXS_CommunicationPause, DNM100_GetSlaveStatus(0, 7));
         Assert.Equal(1u, DNM100_GetMasterMACID(0));
         Assert.Equal(5, ScanList().Length);
-        Assert.Equal(DNMXS_NoError, DNM100_StartDevice(0, 3));
-        Assert.Equal(DNMXS_NoError, DNM100_GetSlaveStatus(0, 3));
-        Assert.Equal(DNMXS_NoError, DNM100_StopAllDevice(0));
+        Ok(DNM100_StartDevice(0, 3));
+        Ok(DNM100_GetSlaveStatus(0, 3));
+        Ok(DNM100_StopAllDevice(0));
         Assert.Equal(DNMXS_CommunicationPause, DNM100_GetSlaveStatus(0, 3));
     }
 
@@ -80,22 +78,22 @@ public class ScanListTests
     public void SearchesDevicesInTheScanList()
     {
         AddTwoDevices();
-        Assert.Equal(DNMXS_NoError, DNM100_AddDevice(0, 9, 0));
+        Ok(DNM100_AddDevice(0, 9, 0));
         ushort total = 0;
         byte[] macIds = new byte[64], types = new byte[64];
         ushort[] inputs = new ushort[64], outputs = new ushort[64];
-        Assert.Equal(DNMXS_NoError, DNM100_SearchAllDevices(0));
-        Assert.Equal(DNMXS_NoError, DNM100_IsSearchOK(0));
-        Assert.Equal(DNMXS_NoError, DNM100_GetSearchedDevices(0, ref total, macIds, types, inputs, outputs));
+        Ok(DNM100_SearchAllDevices(0));
+        Ok(DNM100_IsSearchOK(0));
+        Ok(DNM100_GetSearchedDevices(0, ref total, macIds, types, inputs, outputs));
         Assert.Equal(3, total);
         Assert.Equal(new byte[] { 3, 7, 9 }, macIds[..3]);
         Assert.Equal(new byte[] { COS, Poll, Explicit }, types[..3]);
         Assert.Equal(new ushort[] { 1, 4, 0 }, inputs[..3]);
         Assert.Equal(new ushort[] { 1, 8, 0 }, outputs[..3]);
 
-        Assert.Equal(DNMXS_NoError, DNM100_SearchSpecificDevice(0, 2, new byte[] { 9, 20, 3 }));
-        Assert.Equal(DNMXS_NoError, DNM100_IsSearchOK(0));
-        Assert.Equal(DNMXS_NoError, DNM100_GetSearchedDevices(0, ref total, macIds, types, inputs, outputs));
+        Ok(DNM100_SearchSpecificDevice(0, 2, new byte[] { 9, 20, 3 }));
+        Ok(DNM100_IsSearchOK(0));
+        Ok(DNM100_GetSearchedDevices(0, ref total, macIds, types, inputs, outputs));
         Assert.Equal(1, total);
         Assert.Equal(9, macIds[0]);
     }
