@@ -1,9 +1,5 @@
-/*
- * Stand-in for the DNM100.dll driver library and its DeviceNet master board, which these machines
- * lack. It keeps each board's state in static memory so that the calls of src/DNM100.cs can run;
- * it is not the driver. Setting: DNM100_BOARDS, the comma-separated numbers (0 to 15) of the boards
- * present, default 0. Built by DNM100.targets into DNM100.dll.so.
- */
+/* Plain stand-in for the DNM100.dll driver and its DeviceNet master board, which these machines lack: it keeps
+ * each board's state in static memory. Setting: DNM100_BOARDS, the numbers of the boards present, default 0. */
 #include <stdlib.h>
 #include <string.h>
 
@@ -28,6 +24,8 @@ typedef unsigned int uint;
 #define DNMXS_COSAlreadyExist 1107
 #define DNMXS_CyclicAlreadyExist 1108
 #define DNMXS_CommunicationPause 1109
+#define DNMXS_WaitForSlaveResp 1151
+#define DNMXS_SlaveRespError 1152
 #define DNMXS_OutputDataLenError 1153
 #define ActiveBoardError 10002
 #define BoardNumberError 10003
@@ -36,15 +34,21 @@ typedef unsigned int uint;
 #define MAX_BOARDS 16
 #define MAX_DEVICES 64
 #define AREA_SIZE 512
+#define MAX_ATTRIBUTES 16
+#define MAX_VALUE 256
+#define GET_ATTRIBUTE_SINGLE 0x0E
+#define SET_ATTRIBUTE_SINGLE 0x10
+enum { NoRequest, Answered, Refused };
 enum { ConType_Explicit, ConType_Poll, ConType_BitStrobe, ConType_COS, ConType_Cyclic, CONTYPES };
-#define STUB_DLL_VERSION 0x0100
-#define STUB_FIRMWARE_VERSION 0x0100
+#define STUB_VERSION 0x0100 /* of the stand-in and its firmware */
 
 /* Indexed by ConType. */
 static const uint NotAllocate[CONTYPES] = {DNMXS_ExplicitNotAllocate, DNMXS_PollNotAllocate,
     DNMXS_BitStrobeNotAllocate, DNMXS_COSNotAllocate, DNMXS_CyclicNotAllocate};
 static const uint AlreadyExist[CONTYPES] = {DNMXS_DeviceExist, DNMXS_PollAlreadyExist,
     DNMXS_BitStrobeAlreadyExist, DNMXS_COSAlreadyExist, DNMXS_CyclicAlreadyExist};
+/* Indexed by a device's answer state. */
+static const uint AnswerCode[] = {DNMXS_WaitForSlaveResp, DNMXS_NoError, DNMXS_SlaveRespError};
 
 /* One connection of the scan list; a device is in it while its explicit connection is. */
 typedef struct {
@@ -53,7 +57,15 @@ typedef struct {
 } Connection;
 
 typedef struct {
-    byte Started, Found;
+    ushort ClassID, InstanceID, Len;
+    byte AttributeID, Used, Value[MAX_VALUE];
+} Attribute;
+
+typedef struct {
+    byte Started, Found, Answer; /* to the last request */
+    ushort AnswerLen;
+    byte AnswerData[MAX_VALUE];
+    Attribute Attributes[MAX_ATTRIBUTES];
 } Device;
 
 typedef struct {
@@ -107,7 +119,7 @@ static void Delete(Board *p, int i)
     memmove(&p->ScanList[i], &p->ScanList[i + 1], (--p->Count - i) * sizeof(Connection));
 }
 
-/* Sets *i to the scan-list index of an I/O connection, or returns the code that says why there is none. */
+/* Sets *i to the index of an I/O connection, or returns why there is none. */
 static uint IOConnection(Board *p, byte DesMACID, byte ConType, int *i)
 {
     if (ConType >= CONTYPES)
@@ -119,7 +131,7 @@ static uint IOConnection(Board *p, byte DesMACID, byte ConType, int *i)
     return DNMXS_NoError;
 }
 
-/* Where entry n's block lies in the input or output area: after the blocks of the entries before it. */
+/* Where entry n's block lies in the input or output area: after those of the entries before it. */
 static int BlockOffset(Board *p, int n, int Output)
 {
     int offset = 0;
@@ -142,7 +154,7 @@ static void Answer(Board *p)
     }
 }
 
-/* Copies the entries of one device, or of all for DesMACID MAX_DEVICES, into parallel lists; returns their count. */
+/* Copies the entries of one device, or of all for MAX_DEVICES, into parallel lists; returns their count. */
 static ushort CopyScanList(Board *p, int DesMACID, byte *DesMACIDList, byte *ConnectionTypeList,
     ushort *InputDataLenList, ushort *OutputDataLenList, ushort *EPR_List)
 {
@@ -221,13 +233,13 @@ uint DNM100_CloseBoard(byte BoardNo)
 
 uint DNM100_GetDLLVersion(void)
 {
-    return STUB_DLL_VERSION;
+    return STUB_VERSION;
 }
 
 uint DNM100_GetFirmwareVersion(byte BoardNo)
 {
     BOARD
-    return STUB_FIRMWARE_VERSION;
+    return STUB_VERSION;
 }
 
 uint DNM100_GetMasterMACID(byte BoardNo)
@@ -239,7 +251,7 @@ uint DNM100_GetMasterMACID(byte BoardNo)
 uint DNM100_SetMasterMACID(byte BoardNo, byte MasterMACID)
 {
     BOARD
-    if (MasterMACID > 63)
+    if (MasterMACID >= MAX_DEVICES)
         return DNMXS_MACIDError;
     p->MasterMACID = MasterMACID;
     return DNMXS_NoError;
@@ -272,18 +284,21 @@ uint DNM100_GetSlaveStatus(byte BoardNo, byte DesMACID)
     return p->Devices[DesMACID].Started ? DNMXS_NoError : DNMXS_CommunicationPause;
 }
 
-uint DNM100_StartDevice(byte BoardNo, byte DesMACID)
+static uint Start(byte BoardNo, byte DesMACID, byte Started)
 {
     BOARD DEVICE
-    p->Devices[DesMACID].Started = 1;
+    p->Devices[DesMACID].Started = Started;
     return DNMXS_NoError;
+}
+
+uint DNM100_StartDevice(byte BoardNo, byte DesMACID)
+{
+    return Start(BoardNo, DesMACID, 1);
 }
 
 uint DNM100_StopDevice(byte BoardNo, byte DesMACID)
 {
-    BOARD DEVICE
-    p->Devices[DesMACID].Started = 0;
-    return DNMXS_NoError;
+    return Start(BoardNo, DesMACID, 0);
 }
 
 static uint StartAll(byte BoardNo, byte Started)
@@ -494,4 +509,97 @@ uint DNM100_ReadInputArea(byte BoardNo, ushort Offset, ushort DataLen, byte *Dat
     Answer(p);
     memcpy(DataArray, p->Input + Offset, DataLen);
     return DNMXS_NoError;
+}
+
+/* A request to a device, which serves Get_Attribute_Single and Set_Attribute_Single. */
+static uint Request(byte BoardNo, byte DesMACID, byte ServiceID, ushort ClassID, ushort InstanceID, byte AttributeID,
+    ushort DataLen, byte *DATA)
+{
+    BOARD DEVICE
+    Device *d = &p->Devices[DesMACID];
+    Attribute *a = NULL, *unused = NULL;
+    int i;
+    for (i = 0; i < MAX_ATTRIBUTES; i++) {
+        Attribute *x = &d->Attributes[i];
+        if (x->Used && x->ClassID == ClassID && x->InstanceID == InstanceID && x->AttributeID == AttributeID)
+            a = x;
+        else if (!x->Used && !unused)
+            unused = x;
+    }
+    d->Answer = Refused;
+    d->AnswerLen = 0;
+    if (ServiceID == GET_ATTRIBUTE_SINGLE && a) {
+        d->Answer = Answered;
+        memcpy(d->AnswerData, a->Value, d->AnswerLen = a->Len);
+    } else if (ServiceID == SET_ATTRIBUTE_SINGLE && DataLen <= MAX_VALUE && (a || (a = unused))) {
+        d->Answer = Answered;
+        *a = (Attribute){ClassID, InstanceID, DataLen, AttributeID, 1};
+        memcpy(a->Value, DATA, DataLen);
+    }
+    return DNMXS_NoError;
+}
+
+uint DNM100_SendExplicitMSG_W(byte BoardNo, byte DesMACID, byte ServiceID, ushort ClassID, ushort InstanceID,
+    ushort DataLen, byte *DATA)
+{
+    /* DATA[0] is the AttributeID; a request without it is refused. */
+    return DataLen ? Request(BoardNo, DesMACID, ServiceID, ClassID, InstanceID, DATA[0], DataLen - 1, DATA + 1)
+                   : Request(BoardNo, DesMACID, 0, ClassID, InstanceID, 0, 0, DATA);
+}
+
+uint DNM100_SendExplicitMSG(byte BoardNo, byte DesMACID, byte ServiceID, byte ClassID, byte InstanceID, ushort DataLen,
+    byte *DATA)
+{
+    return DNM100_SendExplicitMSG_W(BoardNo, DesMACID, ServiceID, ClassID, InstanceID, DataLen, DATA);
+}
+
+uint DNM100_IsExplicitMSGRespOK(byte BoardNo, byte DesMACID)
+{
+    BOARD DEVICE
+    return AnswerCode[p->Devices[DesMACID].Answer];
+}
+
+uint DNM100_GetExplicitMSGRespValue(byte BoardNo, byte DesMACID, ushort *DataLen, byte *DATA)
+{
+    BOARD DEVICE
+    Device *d = &p->Devices[DesMACID];
+    memcpy(DATA, d->AnswerData, *DataLen = d->AnswerLen);
+    return AnswerCode[d->Answer];
+}
+
+uint DNM100_GetAttributeW(byte BoardNo, byte DesMACID, ushort ClassID, ushort InstanceID, byte AttributeID)
+{
+    return Request(BoardNo, DesMACID, GET_ATTRIBUTE_SINGLE, ClassID, InstanceID, AttributeID, 0, NULL);
+}
+
+uint DNM100_GetAttribute(byte BoardNo, byte DesMACID, byte ClassID, byte InstanceID, byte AttributeID)
+{
+    return DNM100_GetAttributeW(BoardNo, DesMACID, ClassID, InstanceID, AttributeID);
+}
+
+uint DNM100_IsGetAttributeOK(byte BoardNo, byte DesMACID)
+{
+    return DNM100_IsExplicitMSGRespOK(BoardNo, DesMACID);
+}
+
+uint DNM100_GetAttributeValue(byte BoardNo, byte DesMACID, ushort *DataLen, byte *DATA)
+{
+    return DNM100_GetExplicitMSGRespValue(BoardNo, DesMACID, DataLen, DATA);
+}
+
+uint DNM100_SetAttributeW(byte BoardNo, byte DesMACID, ushort ClassID, ushort InstanceID, byte AttributeID,
+    ushort DataLen, byte *DATA)
+{
+    return Request(BoardNo, DesMACID, SET_ATTRIBUTE_SINGLE, ClassID, InstanceID, AttributeID, DataLen, DATA);
+}
+
+uint DNM100_SetAttribute(byte BoardNo, byte DesMACID, byte ClassID, byte InstanceID, byte AttributeID, ushort DataLen,
+    byte *DATA)
+{
+    return DNM100_SetAttributeW(BoardNo, DesMACID, ClassID, InstanceID, AttributeID, DataLen, DATA);
+}
+
+uint DNM100_IsSetAttributeOK(byte BoardNo, byte DesMACID)
+{
+    return DNM100_IsExplicitMSGRespOK(BoardNo, DesMACID);
 }

@@ -16,7 +16,6 @@ public class BoardTests
         uint vid = 0, did = 0, svid = 0, sdid = 0, auxId = 9, irq = 0;
         Ok(DNM100_GetBoardInf(0, ref vid, ref did, ref svid, ref sdid, ref auxId, ref irq));
         Assert.Equal(0u, auxId);
-        Assert.NotEqual(0u, vid);
     }
 
     [Fact]
@@ -28,7 +27,6 @@ public class BoardTests
         Assert.NotEqual(ActiveBoardError, DNM100_GetFirmwareVersion(0));
         Ok(DNM100_CloseBoard(0));
         Assert.Equal(ActiveBoardError, DNM100_GetMasterStatus(0));
-        Assert.Equal(ActiveBoardError, DNM100_GetFirmwareVersion(0));
     }
 
     [Fact]

@@ -11,13 +11,6 @@ public class IOTests
         AddPolledDevice(3, 2, 4);
     }
 
-    static byte[] Read(Func<byte[], uint> call, int length)
-    {
-        var data = new byte[length];
-        Ok(call(data));
-        return data;
-    }
-
     static byte[] ReadInputs(byte macId)
     {
         ushort length = 0;

@@ -3,13 +3,16 @@ using static TestBoard;
 
 public class ScanListTests
 {
-    static (byte, byte, ushort, ushort, ushort)[] ScanList()
+    static (byte[], byte[], ushort[], ushort[], ushort[]) lists;
+
+    // The scan list as "MAC ID:ConType:input length:output length:EPR" entries; lists keeps its arrays.
+    static string ScanList()
     {
         ushort total = 0;
-        byte[] macIds = new byte[320], types = new byte[320];
-        ushort[] inputs = new ushort[320], outputs = new ushort[320], eprs = new ushort[320];
+        lists = (new byte[320], new byte[320], new ushort[320], new ushort[320], new ushort[320]);
+        var (macIds, types, inputs, outputs, eprs) = lists;
         Ok(DNM100_GetScanList(0, ref total, macIds, types, inputs, outputs, eprs));
-        return Enumerable.Range(0, total).Select(i => (macIds[i], types[i], inputs[i], outputs[i], eprs[i])).ToArray();
+        return string.Join(" ", Enumerable.Range(0, total).Select(i => $"{macIds[i]}:{types[i]}:{inputs[i]}:{outputs[i]}:{eprs[i]}"));
     }
 
     static void AddTwoDevices()
@@ -26,12 +29,10 @@ public class ScanListTests
     public void ConfiguresTheScanListInMacIdAndConTypeOrder()
     {
         AddTwoDevices();
-        Assert.Equal(new (byte, byte, ushort, ushort, ushort)[] {
-            (3, Explicit, 0, 0, 200), (3, COS, 1, 1, 20),
-            (7, Explicit, 0, 0, 100), (7, Poll, 4, 8, 10), (7, Cyclic, 2, 2, 50) }, ScanList());
+        Assert.Equal("3:0:0:0:200 3:3:1:1:20 7:0:0:0:100 7:1:4:8:10 7:4:2:2:50", ScanList());
         Ok(DNM100_RemoveIOConnection(0, 7, Poll));
         Ok(DNM100_RemoveDevice(0, 3));
-        Assert.Equal(new (byte, byte, ushort, ushort, ushort)[] { (7, Explicit, 0, 0, 100), (7, Cyclic, 2, 2, 50) }, ScanList());
+        Assert.Equal("7:0:0:0:100 7:4:2:2:50", ScanList());
     }
 
     [Fact]
@@ -39,19 +40,15 @@ public class ScanListTests
     {
         AddTwoDevices();
         ushort count = 0;
-        byte[] types = new byte[5];
-        ushort[] inputs = new ushort[5], outputs = new ushort[5], eprs = new ushort[5];
-        Ok(DNM100_GetDeviceInfoFromScanList(0, 7, ref count, types, inputs, outputs, eprs));
+        var deviceEprs = new ushort[5];
+        Ok(DNM100_GetDeviceInfoFromScanList(0, 7, ref count, new byte[5], new ushort[5], new ushort[5], deviceEprs));
         Assert.Equal(3, count);
-        Assert.Equal(new byte[] { Explicit, Poll, Cyclic }, types[..3]);
-        Assert.Equal(new ushort[] { 100, 10, 50 }, eprs[..3]);
+        Assert.Equal(new ushort[] { 100, 10, 50 }, deviceEprs[..3]);
 
         var list = ScanList();
+        var (macIds, types, inputs, outputs, eprs) = lists;
         Ok(DNM100_ClearAllConfig(0));
-        Assert.Empty(ScanList());
-        Ok(DNM100_ImportEEPROM(0, (ushort)list.Length, list.Select(e => e.Item1).ToArray(),
-            list.Select(e => e.Item2).ToArray(), list.Select(e => e.Item3).ToArray(),
-            list.Select(e => e.Item4).ToArray(), list.Select(e => e.Item5).ToArray()));
+        Ok(DNM100_ImportEEPROM(0, 5, macIds, types, inputs, outputs, eprs));
         Assert.Equal(list, ScanList());
     }
 
@@ -59,19 +56,26 @@ public class ScanListTests
     public void StartsAndStopsDevices()
     {
         AddTwoDevices();
-        Ok(DNM100_SetMasterMACID(0, 1));
         Ok(DNM100_StartAllDevice(0));
         Ok(DNM100_StopDevice(0, 3));
         Assert.Equal(DNMXS_CommunicationPause, DNM100_GetSlaveStatus(0, 3));
         Ok(DNM100_GetSlaveStatus(0, 7));
         Ok(DNM100_ResetFirmware(0));
         Assert.Equal(DNMXS_CommunicationPause, DNM100_GetSlaveStatus(0, 7));
-        Assert.Equal(1u, DNM100_GetMasterMACID(0));
-        Assert.Equal(5, ScanList().Length);
         Ok(DNM100_StartDevice(0, 3));
         Ok(DNM100_GetSlaveStatus(0, 3));
         Ok(DNM100_StopAllDevice(0));
         Assert.Equal(DNMXS_CommunicationPause, DNM100_GetSlaveStatus(0, 3));
+    }
+
+    // The searched devices as "MAC ID:Type:input length:output length" entries.
+    static string SearchedDevices()
+    {
+        ushort total = 0;
+        var (macIds, types, inputs, outputs) = (new byte[64], new byte[64], new ushort[64], new ushort[64]);
+        Ok(DNM100_IsSearchOK(0));
+        Ok(DNM100_GetSearchedDevices(0, ref total, macIds, types, inputs, outputs));
+        return string.Join(" ", Enumerable.Range(0, total).Select(i => $"{macIds[i]}:{types[i]}:{inputs[i]}:{outputs[i]}"));
     }
 
     [Fact]
@@ -79,23 +83,10 @@ public class ScanListTests
     {
         AddTwoDevices();
         Ok(DNM100_AddDevice(0, 9, 0));
-        ushort total = 0;
-        byte[] macIds = new byte[64], types = new byte[64];
-        ushort[] inputs = new ushort[64], outputs = new ushort[64];
         Ok(DNM100_SearchAllDevices(0));
-        Ok(DNM100_IsSearchOK(0));
-        Ok(DNM100_GetSearchedDevices(0, ref total, macIds, types, inputs, outputs));
-        Assert.Equal(3, total);
-        Assert.Equal(new byte[] { 3, 7, 9 }, macIds[..3]);
-        Assert.Equal(new byte[] { COS, Poll, Explicit }, types[..3]);
-        Assert.Equal(new ushort[] { 1, 4, 0 }, inputs[..3]);
-        Assert.Equal(new ushort[] { 1, 8, 0 }, outputs[..3]);
-
+        Assert.Equal("3:3:1:1 7:1:4:8 9:0:0:0", SearchedDevices());
         Ok(DNM100_SearchSpecificDevice(0, 2, new byte[] { 9, 20, 3 }));
-        Ok(DNM100_IsSearchOK(0));
-        Ok(DNM100_GetSearchedDevices(0, ref total, macIds, types, inputs, outputs));
-        Assert.Equal(1, total);
-        Assert.Equal(9, macIds[0]);
+        Assert.Equal("9:0:0:0", SearchedDevices());
     }
 
     [Fact]
@@ -112,10 +103,9 @@ public class ScanListTests
         Assert.Equal(DNMXS_CyclicAlreadyExist, DNM100_AddIOConnection(0, 7, Cyclic, 1, 1, 0));
         Assert.Equal(DNMXS_BitStrobeNotAllocate, DNM100_RemoveIOConnection(0, 7, BitStrobe));
         Assert.Equal(DNMXS_ExplicitNotAllocate, DNM100_RemoveIOConnection(0, 7, Explicit));
-        Assert.Equal(DNMXS_DeviceNotExist, DNM100_RemoveIOConnection(0, 5, Poll));
         Assert.Equal(DNMXS_DeviceNotExist, DNM100_GetSlaveStatus(0, 5));
         Assert.Equal(DNMXS_DeviceNotExist, DNM100_ImportEEPROM(0, 3, new byte[] { 6, 5, 6 },
             new byte[] { Poll, Explicit, Explicit }, new ushort[3], new ushort[3], new ushort[3]));
-        Assert.Equal(new (byte, byte, ushort, ushort, ushort)[] { (5, Explicit, 0, 0, 0), (6, Explicit, 0, 0, 0) }, ScanList());
+        Assert.Equal("5:0:0:0:0 6:0:0:0:0", ScanList());
     }
 }

@@ -7,6 +7,13 @@ static class TestBoard
 
     public static void Ok(uint code) => Assert.Equal(DNMXS_NoError, code);
 
+    public static byte[] Read(Func<byte[], uint> call, int length)
+    {
+        var data = new byte[length];
+        Ok(call(data));
+        return data;
+    }
+
     // Activates board 0 with an empty scan list; the stand-in keeps its state between tests.
     public static void Open()
     {
