@@ -58,6 +58,8 @@ public class AttributeTests
         Ok(DNM100_SetAttributeW(0, 3, 300, 1, 7, 1, new byte[] { 1 }));
         Ok(DNM100_GetAttribute(0, 3, 300 & 0xFF, 1, 7));
         Assert.Equal(DNMXS_SlaveRespError, DNM100_IsGetAttributeOK(0, 3));
+        Ok(DNM100_GetAttributeW(0, 3, 300, 2, 7));
+        Assert.Equal(DNMXS_SlaveRespError, DNM100_IsGetAttributeOK(0, 3));
         Ok(DNM100_SendExplicitMSG(0, 3, 0x05, 1, 1, 1, new byte[] { 7 }));
         Assert.Equal(DNMXS_SlaveRespError, DNM100_IsExplicitMSGRespOK(0, 3));
         Assert.Equal(DNMXS_DeviceNotExist, DNM100_SetAttribute(0, 4, 1, 1, 7, 1, new byte[] { 1 }));
